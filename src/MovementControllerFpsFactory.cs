@@ -327,10 +327,10 @@ public class MovementControllerFpsFactory : MonoBehaviourPunCallbacks
         {
             SetGun(gun2);
         }
-        // mouseWheel holds the last recorded scroll value, and any change from it triggers a
-        // toggle. StopAllCoroutines ends every coroutine on this component, so only one toggle is
-        // ever pending.
-        if(Input.mouseScrollDelta.y != mouseWheel)
+        // mouseScrollDelta is the wheel's turn in this frame, so a frame in which the wheel turns
+        // triggers one toggle. StopAllCoroutines ends every coroutine on this component, so only
+        // one toggle is ever pending.
+        if(Input.mouseScrollDelta.y != 0)
         {
             StopAllCoroutines();
             StartCoroutine(ToggleGuns());
