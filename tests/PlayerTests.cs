@@ -105,7 +105,7 @@ public class PlayerTests
         ShootingFactory smgShooting = smg.GetComponent<ShootingFactory>();
         Run(1);
         Assert.False(rifle.GetComponent<ShootingFactory>().isReloading);            // It starts full
-        typeof(ShootingFactory).GetField("ammo", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(smgShooting, 0);
+        Program.Set(smgShooting, "ammo", 0);
 
         Run(1, KeyCode.Alpha2);
         string[] sets = { "gun", "ammoCount", "bulletSpawner" };
