@@ -376,8 +376,8 @@ namespace UnityEngine
         {
             Input.SetFrame(keys, scroll);
             Send("FixedUpdate");
-            foreach (GameObject body in scene.Where(o => o.activeInHierarchy && o.GetComponent<Rigidbody>() != null).ToList())
-                body.GetComponent<Rigidbody>().Step(Time.deltaTime);
+            foreach (Rigidbody body in scene.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Rigidbody>()).Where(b => b != null).ToList())
+                body.Step(Time.deltaTime);
             Send("Update");
             foreach ((MonoBehaviour owner, IEnumerator routine) coroutine in coroutines.ToList())
             {
