@@ -291,6 +291,8 @@ public class MovementControllerFpsFactory : MonoBehaviourPunCallbacks
             capCollider.height = Mathf.SmoothDamp(capCollider.height, capColliderHeight,
             ref crouchVelocity, crouchSmoothTime);
             isCrouching = false;
+            animatorFactoryScriptRifle.SetCrouchAnimation(false);
+            animatorFactoryScriptSmg.SetCrouchAnimation(false);
         }
     }
 

@@ -93,6 +93,7 @@ public class PlayerTests
         Run(1);
         Assert.InRange(capsule.height, 1.001f, 1.5f);
         Assert.False(player.IsCrouching());
+        Assert.All(GunAnimators(), animator => Assert.False(animator.GetBool("IsCrouching")));
         Run(100);
         Assert.Equal(2f, capsule.height, 2);
     }
