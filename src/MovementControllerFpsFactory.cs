@@ -134,7 +134,8 @@ public class MovementControllerFpsFactory : MonoBehaviourPunCallbacks
     {
         CheckMovments();                                                            // Check our movements...
         CheckJump();                                                                // Check if the player is eligbile to jump...
-        CheckGunPick();                                                             // See what gun is user picking
+        if (photonView.IsMine)                                                      // Only the owner's player picks guns from this client's input
+            CheckGunPick();                                                         // See what gun is user picking
     }
 
     void FixedUpdate()    

@@ -128,13 +128,15 @@ public class PlayerTests
     }
 
     [Fact]
-    public void OneNotchOfTheWheelSwitchesOnce()
+    public void OneNotchOfTheWheelSwitchesOnlyTheOwnersGunsOnce()
     {
         GameObject smg = Program.Get<GameObject>(player, "gun2");
+        MovementControllerFpsFactory other = Program.BuildPlayer(false);
         Run(1);
         Engine.RunFrame(new KeyCode[0], 1);
         Run(10);
         Assert.True(smg.activeInHierarchy);
+        Assert.False(Program.Get<GameObject>(other, "gun2").activeInHierarchy);     // Another player's copy keeps its gun
         Engine.RunFrame(new KeyCode[0], -1);
         Run(10);
         Assert.False(smg.activeInHierarchy);
