@@ -122,7 +122,7 @@ public class MovementControllerFpsFactory : MonoBehaviourPunCallbacks
         capCollider = GetComponent<CapsuleCollider>();                              // Get our capCollider
         distToGround = capCollider.bounds.extents.y;                                // Get the length of the ground on the charater axis by setting bind box
         capColliderHeight = capCollider.height;                                     // Get the height of the cap collider
-        // Starting value for scroll detection in CheckGunPick.
+        // Starting value of the previous scroll that ToggleGuns prints.
         mouseWheel = Input.mouseScrollDelta.y;                                      // Get our mouse scroll thing wether it's up or down
         // The first gun starts active and the second inactive.
         SetGun(gun1);                                                               // Set gun for the first time.                                                
